@@ -1,5 +1,6 @@
 using System;
 using Gtk;
+using Object = System.Object;
 
 namespace BrileMex
 {
@@ -10,7 +11,7 @@ namespace BrileMex
 	/// </summary>
 	public class AddressWindow : Dialog
 	{
-		private DbManager dbManager;
+		private DbManager.DbManager dbManager;
 		private NodeView addressView;
 		private NodeStore addressStore;
 		private Unit currentUnit;
@@ -35,7 +36,7 @@ namespace BrileMex
 		/// </summary>
 		private bool edited;
 
-		public AddressWindow (Unit currentUnit, DbManager dbManager)
+		public AddressWindow (Unit currentUnit, DbManager.DbManager dbManager)
 		{
 			this.dbManager = dbManager;
 			this.currentUnit = currentUnit;
@@ -59,6 +60,8 @@ namespace BrileMex
 			this.VBox.PackStart(view, true, true, 0);
 			// Column numbers below must match the TreeNodeValue columns declared on AddressNode.
 			addressView			= new NodeView(addressStore);
+			// gtk-sharp 2.12.40 drops the store given to the constructor; this attaches it.
+			addressView.NodeStore	= addressStore;
 			view.Add(addressView); 
 			addressView.AppendColumn(Catalog.GetString("Delivery"), new CellRendererToggle(), "active", 0);
 			addressView.AppendColumn(Catalog.GetString("Invoice"), new CellRendererToggle(), "active", 1);

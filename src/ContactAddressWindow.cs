@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using Gtk;
+using Object = System.Object;
 using BusinessObjects;
 
 namespace BrileMex {
@@ -13,7 +14,7 @@ namespace BrileMex {
 
 		Unit currentUnit;
 		Contact currentContact;
-		DbManager dbManager;
+		DbManager.DbManager dbManager;
 		
 		Address currentAddress = null;
 
@@ -28,7 +29,7 @@ namespace BrileMex {
 		TreeIter iter;
 		ListStore store;
 
-		public ContactAddressWindow(Unit currentUnit, Contact currentContact, DbManager dbManager) {
+		public ContactAddressWindow(Unit currentUnit, Contact currentContact, DbManager.DbManager dbManager) {
 			this.currentUnit = currentUnit;
 			this.currentContact = currentContact;
 			this.dbManager = dbManager;

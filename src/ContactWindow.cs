@@ -1,5 +1,6 @@
 using System;
 using Gtk;
+using Object = System.Object;
 using BusinessObjects;
 using BrileMex;
 
@@ -12,7 +13,7 @@ namespace BrileMex {
 	/// </summary>
 	public class ContactWindow : Dialog {
 
-		DbManager dbManager;
+		DbManager.DbManager dbManager;
 
 		Unit currentUnit = null;
 		Contact currentContact = null;
@@ -50,7 +51,7 @@ namespace BrileMex {
 		Button addressBtn = null;
 		Button closeBtn = null;
 	
-		public ContactWindow(Unit currentUnit, DbManager dbManager) {
+		public ContactWindow(Unit currentUnit, DbManager.DbManager dbManager) {
 			this.dbManager = dbManager;
 			this.currentUnit = currentUnit;
 			// The store is filled once from currentUnit.Contacts. After that, new contacts are
@@ -74,6 +75,8 @@ namespace BrileMex {
 			VBox.PackStart(scroller, true, true, 0);
 
 			contactView = new NodeView(contactStore);
+			// gtk-sharp 2.12.40 drops the store given to the constructor; this attaches it.
+			contactView.NodeStore = contactStore;
 			scroller.Add(contactView);
 			// The column indexes 0 to 7 must match the column order declared on ContactNode.
 			// Columns 5 and 6 are toggles bound to "active", so they must be booleans there.

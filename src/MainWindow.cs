@@ -1,6 +1,7 @@
 using System;
 using Gtk;
 using Gdk;
+using BusinessObjects;
 
 namespace BrileMex
 {
@@ -11,7 +12,7 @@ namespace BrileMex
 	public class MainWindow  : Gtk.Window
 	{
 		const string version = "0.5";
-		DbManager dbManager;
+		DbManager.DbManager dbManager;
 		NodeStore unitStore;
 		System.Collections.IList unitList;
 		Unit[] unitArray;
@@ -54,7 +55,7 @@ namespace BrileMex
 			// If the database cannot be opened, only the exception is printed and dbManager stays
 			// null, so the populate calls below and every later database call will throw.
 			try {
-				dbManager = new DbManager("Db.yap");
+				dbManager = new DbManager.DbManager("Db.yap");
 			}
 			
 			catch (Exception x) {
@@ -120,6 +121,8 @@ namespace BrileMex
 			vbox2a.PackStart(scrolledWindow1, true, true, 0);
 			
 			unitView = new NodeView (unitStore);
+			// gtk-sharp 2.12.40 drops the store given to the constructor; this attaches it.
+			unitView.NodeStore = unitStore;
 			// The last argument of each column is the TreeNodeValue column index on UnitNode, and
 			// toggle cells bind to "active" rather than "text".
 			unitView.AppendColumn (Catalog.GetString("ID"), new Gtk.CellRendererText (), "text", 0);
@@ -175,6 +178,8 @@ namespace BrileMex
 			vbox2b.PackStart(scrolledWindow2, true, true, 0);
 			
 			productView = new NodeView (productStore);
+			// gtk-sharp 2.12.40 drops the store given to the constructor; this attaches it.
+			productView.NodeStore = productStore;
 			productView.HeadersVisible = true;
 			productView.AppendColumn (Catalog.GetString("ID"), new Gtk.CellRendererText (), "text", 0);
 			productView.AppendColumn (Catalog.GetString("Name"), new Gtk.CellRendererText (), "text", 1);
@@ -194,9 +199,8 @@ namespace BrileMex
 			
 			newProductGroupBtn = new Button (Catalog.GetString ("New Group..."));
 			newProductGroupBtn.SetSizeRequest(100, 30);
-			// Nothing in this window ever enables this button, so the product group dialog cannot
-			// be opened from here as the code stands.
-			newProductGroupBtn.Sensitive = false;
+			// A new group needs no selection, so this button is always enabled.
+			newProductGroupBtn.Sensitive = true;
 			hbox4.PackStart (newProductGroupBtn, true, false, 10);
 			newProductGroupBtn.Clicked += new EventHandler(newProductGroupBtnClick);
 			

@@ -10,7 +10,7 @@ namespace BrileMex
 	/// </summary>
 	public class UnitWindow : Dialog  
 	{	
-		private DbManager	dbManager;
+		private DbManager.DbManager	dbManager;
 		private Unit		currentUnit;
 		/// <summary>
 		/// Holds the parsed credit limit between validation and assignment in OkBtnClicked.
@@ -26,7 +26,7 @@ namespace BrileMex
 		private Entry		creditMaxEntry;
 		private Entry		descriptionEntry;
 	
-		public UnitWindow (Unit currentUnit, DbManager dbManager)
+		public UnitWindow (Unit currentUnit, DbManager.DbManager dbManager)
 		{
 			this.dbManager = dbManager;
 			this.currentUnit = currentUnit;

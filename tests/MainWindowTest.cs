@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using BusinessObjects;
+using Db4objects.Db4o;
+using Gtk;
+using NUnit.Framework;
+
+namespace BrileMex.Tests
+{
+	[TestFixture]
+	public class MainWindowTest : GuiTest
+	{
+		[Test]
+		public void StartListsWhatDbYapHolds()
+		{
+			Seed(db => {
+				db.Add(new Unit { Name = "Acme", Description = "Tools" });
+				db.Add(new Product { Name = "Bolt" });
+			});
+			Start();
+
+			Assert.AreEqual(1, Field<NodeView>(window, "unitView").Model.IterNChildren());
+			Assert.AreEqual(1, Field<NodeView>(window, "productView").Model.IterNChildren());
+			UnitNode unit = Rows<UnitNode>(window, "unitStore").Single();
+			Assert.AreEqual(new object[] { 1, "Acme", "Tools" }, new object[] { unit.Id, unit.Name, unit.Description });
+			Assert.AreEqual("Bolt", Rows<ProductNode>(window, "productStore").Single().Name);
+			Notebook notebook = Field<Notebook>(window, "notebook");
+			Assert.AreEqual(new[] { "Business Units", "Products" },
+				notebook.Children.Select(page => notebook.GetTabLabelText(page)).ToArray());
+		}
+
+		[Test]
+		public void AboutShowsTheVersion()
+		{
+			Start();
+			Menu help = (Menu) ((MenuItem) Field<MenuBar>(window, "menuBar").Children[1]).Submenu;
+			string text = Message(() => ((MenuItem) help.Children[0]).Activate());
+			StringAssert.StartsWith("BrileMex version 0.5", text);
+		}
+
+		[Test]
+		public void ExitClosesTheDatabase()
+		{
+			Start();
+			Menu file = (Menu) ((MenuItem) Field<MenuBar>(window, "menuBar").Children[0]).Submenu;
+			Later(() => ((MenuItem) file.Children[0]).Activate());
+			Application.Run();
+			AssertDbYapIsFree();
+		}
+
+		[Test]
+		public void ClosingTheWindowClosesTheDatabase()
+		{
+			Start();
+			Later(() => window.ProcessEvent(Gdk.EventHelper.New(Gdk.EventType.Delete)));
+			Application.Run();
+			AssertDbYapIsFree();
+		}
+
+		/// <summary>db4o locks an open file, so a second open fails until the program closes it.</summary>
+		static void AssertDbYapIsFree()
+		{
+			Db4oEmbedded.OpenFile("Db.yap").Close();
+		}
+	}
+}
