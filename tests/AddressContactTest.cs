@@ -8,14 +8,15 @@ namespace BrileMex.Tests
 	[TestFixture]
 	public class AddressContactTest : GuiTest
 	{
-		static void SeedUnit(params Address[] addresses)
+		/// <summary>A unit whose first address is its delivery address.</summary>
+		static void SeedUnit(bool withContact, params Address[] addresses)
 		{
 			Seed(db => {
 				Unit unit = new Unit { Name = "Acme" };
 				foreach (Address a in addresses)
 					unit.AddAddress(a);
 				unit.setAsDeliveryAddress(addresses[0]);
-				if (addresses.Length > 1)
+				if (withContact)
 					unit.addContact(new Contact { Firstname = "Kari", Lastname = "Nordmann", PostalAddress = addresses[0] });
 				db.Add(unit);
 			});
@@ -29,7 +30,7 @@ namespace BrileMex.Tests
 		[Test]
 		public void AddressWindowAddsAndEditsAddressesAndMovesTheFlags()
 		{
-			SeedUnit(new Address { Address1 = "1 Main St", PostCode = "0150", City = "Oslo" });
+			SeedUnit(false, new Address { Address1 = "1 Main St", PostCode = "0150", City = "Oslo" });
 			Start();
 			Select(window, "unitView", 0);
 			string missing = null;
@@ -62,7 +63,7 @@ namespace BrileMex.Tests
 		[Test]
 		public void ContactWindowAddsAndEditsContacts()
 		{
-			SeedUnit(new Address { Address1 = "1 Main St", PostCode = "0150" });
+			SeedUnit(false, new Address { Address1 = "1 Main St", PostCode = "0150" });
 			Start();
 			Select(window, "unitView", 0);
 			string noName = null, badDate = null;
@@ -98,7 +99,7 @@ namespace BrileMex.Tests
 		[Test]
 		public void ContactAddressWindowStoresThePickedAddressAtOnce()
 		{
-			SeedUnit(new Address { Address1 = "1 Main St", PostCode = "0150", City = "Oslo" },
+			SeedUnit(true, new Address { Address1 = "1 Main St", PostCode = "0150", City = "Oslo" },
 				new Address { Address1 = "PO Box 7", PostCode = "0151", City = "Oslo" });
 			Start();
 			Select(window, "unitView", 0);

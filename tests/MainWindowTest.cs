@@ -33,8 +33,7 @@ namespace BrileMex.Tests
 		public void AboutShowsTheVersion()
 		{
 			Start();
-			Menu help = (Menu) ((MenuItem) Field<MenuBar>(window, "menuBar").Children[1]).Submenu;
-			string text = Message(() => ((MenuItem) help.Children[0]).Activate());
+			string text = Message(() => MenuItem(1, 0).Activate());
 			StringAssert.StartsWith("BrileMex version 0.5", text);
 		}
 
@@ -42,8 +41,7 @@ namespace BrileMex.Tests
 		public void ExitClosesTheDatabase()
 		{
 			Start();
-			Menu file = (Menu) ((MenuItem) Field<MenuBar>(window, "menuBar").Children[0]).Submenu;
-			Later(() => ((MenuItem) file.Children[0]).Activate());
+			Later(() => MenuItem(0, 0).Activate());
 			Application.Run();
 			AssertDbYapIsFree();
 		}
@@ -55,6 +53,13 @@ namespace BrileMex.Tests
 			Later(() => window.ProcessEvent(Gdk.EventHelper.New(Gdk.EventType.Delete)));
 			Application.Run();
 			AssertDbYapIsFree();
+		}
+
+		/// <summary>Item number item of menu number menu in the main window's menu bar.</summary>
+		MenuItem MenuItem(int menu, int item)
+		{
+			Menu submenu = (Menu) ((MenuItem) Field<MenuBar>(window, "menuBar").Children[menu]).Submenu;
+			return (MenuItem) submenu.Children[item];
 		}
 
 		/// <summary>db4o locks an open file, so a second open fails until the program closes it.</summary>
