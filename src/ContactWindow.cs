@@ -400,8 +400,8 @@ namespace BrileMex {
 					newsletterCheck.Sensitive = true;
 					campaignCheck.Sensitive = true;				
 					// This needs a selected row, and the Edit button is enabled only when there is
-					// one. The date entries are not reloaded here and keep the text shown on
-					// selection.
+					// one. The whole form, dates included, is reloaded from it, since a New may
+					// have filled the form while the row stayed selected.
 					ContactNode cn = (ContactNode)contactView.NodeSelection.SelectedNode;
 					currentContact = cn.ThisContact;
 					firstnameEntry.Text = currentContact.Firstname;
@@ -410,6 +410,8 @@ namespace BrileMex {
 					emailEntry.Text = currentContact.EmailAddress;
 					directPhoneEntry.Text = currentContact.DirectPhone;
 					mobilePhoneEntry.Text = currentContact.MobilePhone;
+					lastContactEntry.Text = currentContact.HasBeenContacted ? currentContact.LastContactDate.ToShortDateString () : "";
+					nextContactEntry.Text = currentContact.ShouldBeContacted ? currentContact.NextContactDate.ToShortDateString () : "";
 					noteEntry.Text = currentContact.Note;
 					newsletterCheck.Active = currentContact.ReceivesEmailInfo;
 					campaignCheck.Active = currentContact.SelectedForCampaign;

@@ -52,14 +52,20 @@ namespace BrileMex
 			
 			InitializeWindow();
 			
-			// If the database cannot be opened, only the exception is printed and dbManager stays
-			// null, so the populate calls below and every later database call will throw.
+			// If the database cannot be opened, for instance because another copy of the program
+			// has it open, the user is told why and the exception ends the program.
 			try {
 				dbManager = new DbManager.DbManager("Db.yap");
 			}
 			
 			catch (Exception x) {
 				Console.WriteLine("Exception: " + x);
+				MyMessageDialog dbMessage = new MyMessageDialog (Catalog.GetString("Error"),
+					Catalog.GetString("Could not open the database: ") + x.Message);
+				dbMessage.ShowAll();
+				dbMessage.Run();
+				dbMessage.Destroy();
+				throw;
 			}
 			
 			// Both stores are filled after InitializeWindow, because populateUnitStore clears the

@@ -54,11 +54,12 @@ namespace BrileMex {
 				md.Run();
 				md.Destroy();
 			} else {
+				string oldName = currentProductGroup.Name, oldDescription = currentProductGroup.Description;
 				try {
 
 
-					// The caller's object is changed before saving. If the save throws, it keeps
-					// the new values even though nothing was stored.
+					// The caller's object is changed before saving. If the save throws, it gets
+					// its old values back.
 					currentProductGroup.Name = nameEntry.Text;
 					currentProductGroup.Description = descriptionEntry.Text;
 
@@ -73,6 +74,8 @@ namespace BrileMex {
 					// the user can retry or cancel.
 					this.Respond(ResponseType.Ok);
 				} catch (Exception ex) {
+					currentProductGroup.Name = oldName;
+					currentProductGroup.Description = oldDescription;
 					// ex.ToString() adds the exception type and stack trace to the message shown.
 					error = Catalog.GetString("Error saving Product Groupt: ") + ex.ToString();
 					MessageDialog md = new MessageDialog(this, DialogFlags.DestroyWithParent, MessageType.Error,

@@ -55,9 +55,10 @@ namespace BrileMex {
 				md.Run();
 				md.Destroy();
 			} else {
+				string oldName = currentProduct.Name, oldDescription = currentProduct.Description;
 				try {
-					// Mutates the caller's Product before the save, so a failed Add or Store still
-					// leaves the edited values in memory.
+					// Mutates the caller's Product before the save. A failed Add or Store puts the
+					// old values back.
 					currentProduct.Name = nameEntry.Text;
 					currentProduct.Description = descriptionEntry.Text;
 					
@@ -70,6 +71,8 @@ namespace BrileMex {
 					// Closes with Ok only on success. A failure keeps the dialog open.
 					this.Respond(ResponseType.Ok);
 				} catch (Exception ex) {
+					currentProduct.Name = oldName;
+					currentProduct.Description = oldDescription;
 					// ex.ToString() includes the full stack trace in the message box.
 					error = Catalog.GetString("Error saving Product t: ") + ex.ToString();
 					MessageDialog md = new MessageDialog(this, DialogFlags.DestroyWithParent, MessageType.Error,

@@ -63,23 +63,24 @@ namespace BrileMex.Tests
 		[Test]
 		public void ContactWindowAddsAndEditsContacts()
 		{
-			SeedUnit(false, new Address { Address1 = "1 Main St", PostCode = "0150" });
+			SeedUnit(true, new Address { Address1 = "1 Main St", PostCode = "0150" });
 			Start();
 			Select(window, "unitView", 0);
 			string noName = null, badDate = null;
 			Later(delegate {
 				ContactWindow w = Top<ContactWindow>();
+				Select(w, "contactView", 0);
 				Click(w, "newBtn");
 				noName = Message(() => Click(w, "newBtn"));
-				Field<Entry>(w, "firstnameEntry").Text = "Kari";
+				Field<Entry>(w, "firstnameEntry").Text = "Ola";
 				Field<Entry>(w, "lastContactEntry").Text = "soon";
 				badDate = Message(() => Click(w, "newBtn"));
 				Field<Entry>(w, "lastContactEntry").Text = "2026-12-01";
 				Click(w, "newBtn");
 
-				Select(w, "contactView", 0);
+				// Kari's row is still selected, so Edit loads Kari, who has no dates.
 				Click(w, "editBtn");
-				Field<Entry>(w, "lastnameEntry").Text = "Nordmann";
+				Field<Entry>(w, "lastnameEntry").Text = "Hansen";
 				Click(w, "editBtn");
 				Click(w, "closeBtn");
 			});
@@ -89,9 +90,9 @@ namespace BrileMex.Tests
 			Assert.AreEqual("Enter dates in the format MM-DD-YYYY.", badDate);
 			Assert.AreEqual("Contact list was changed.", status);
 			Unit unit = StoredUnit();
-			Contact contact = (Contact) unit.Contacts[0];
-			Assert.AreEqual(new object[] { "Kari", "Nordmann", new DateTime(2026, 12, 1), true, false },
-				new object[] { contact.Firstname, contact.Lastname, contact.LastContactDate,
+			Contact kari = (Contact) unit.Contacts[0], contact = (Contact) unit.Contacts[1];
+			Assert.AreEqual(new object[] { "Hansen", false, "Ola", new DateTime(2026, 12, 1), true, false },
+				new object[] { kari.Lastname, kari.HasBeenContacted, contact.Firstname, contact.LastContactDate,
 					contact.HasBeenContacted, contact.ShouldBeContacted });
 			Assert.AreSame(unit.Addresses[0], contact.PostalAddress);
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using BusinessObjects;
 using Db4objects.Db4o;
+using Db4objects.Db4o.Ext;
 using Gtk;
 using NUnit.Framework;
 
@@ -53,6 +54,21 @@ namespace BrileMex.Tests
 			Later(() => window.ProcessEvent(Gdk.EventHelper.New(Gdk.EventType.Delete)));
 			Application.Run();
 			AssertDbYapIsFree();
+		}
+
+		[Test]
+		public void StartWithDbYapInUseSaysSoAndStops()
+		{
+			IObjectContainer other = Db4oEmbedded.OpenFile("Db.yap");
+			string text = null;
+			Later(delegate {
+				MyMessageDialog md = Top<MyMessageDialog>();
+				text = md.VBox.Children.OfType<Label>().Single().Text;
+				Press(md, "Close");
+			});
+			Assert.Throws<DatabaseFileLockedException>(() => new MainWindow());
+			other.Close();
+			StringAssert.StartsWith("Could not open the database: ", text);
 		}
 
 		/// <summary>Item number item of menu number menu in the main window's menu bar.</summary>
