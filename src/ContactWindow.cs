@@ -104,9 +104,9 @@ namespace BrileMex {
 			Label llabel = new Label(Catalog.GetString ("Last name"));
 			llabel.SetSizeRequest(150, 20);
 			header.PackStart(llabel, false, false, 5);
-			Label potitionLabel = new Label(Catalog.GetString ("Position"));
-			potitionLabel.SetSizeRequest(120, 20);			
-			header.PackStart(potitionLabel, false, false, 5);
+			Label positionLabel = new Label(Catalog.GetString ("Position"));
+			positionLabel.SetSizeRequest(120, 20);			
+			header.PackStart(positionLabel, false, false, 5);
 			Label emaillabel = new Label(Catalog.GetString ("Email address"));
 			emaillabel.SetSizeRequest(120, 20);
 			header.PackStart(emaillabel, false, false, 5);

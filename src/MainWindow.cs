@@ -29,7 +29,7 @@ namespace BrileMex
 		NodeView productView;
 		Button newUnitBtn;
 		Button editUnitBtn;
-		Button adressBtn;
+		Button addressBtn;
 		Button contactsBtn;
 		Button deleteUnitBtn;
 		Button newProductGroupBtn;
@@ -159,11 +159,11 @@ namespace BrileMex
 			hbox2.PackStart (editUnitBtn, true, false, 10);
 			editUnitBtn.Clicked += new EventHandler(editUnitBtnClick);
 
-			adressBtn = new Button (Catalog.GetString ("Addresses..."));
-			adressBtn.SetSizeRequest(100,30);
-			adressBtn.Sensitive = false;
-			hbox2.PackStart (adressBtn, true, false, 10);
-			adressBtn.Clicked += new EventHandler(addressBtnClick);
+			addressBtn = new Button (Catalog.GetString ("Addresses..."));
+			addressBtn.SetSizeRequest(100,30);
+			addressBtn.Sensitive = false;
+			hbox2.PackStart (addressBtn, true, false, 10);
+			addressBtn.Clicked += new EventHandler(addressBtnClick);
 			
 			contactsBtn = new Button (Catalog.GetString ("Contacts..."));
 			contactsBtn.SetSizeRequest(100,30);
@@ -390,7 +390,7 @@ namespace BrileMex
 			if (node != null) {
 				currentUnit = node.ThisUnit;
 				editUnitBtn.Sensitive = true;
-				adressBtn.Sensitive = true;
+				addressBtn.Sensitive = true;
 				contactsBtn.Sensitive = true;
 				
 				// it should not be possible to delete business units marked as customers or suppliers
@@ -403,7 +403,7 @@ namespace BrileMex
 			
 			else {
 				editUnitBtn.Sensitive = false;
-				adressBtn.Sensitive = false;
+				addressBtn.Sensitive = false;
 				contactsBtn.Sensitive = false;
 				deleteUnitBtn.Sensitive = false;
 			}

@@ -50,7 +50,7 @@ namespace BrileMex.Tests
 				Click(w, "editBtn");
 				Click(w, "closeBtn");
 			});
-			string status = StatusAfter(() => Click(window, "adressBtn"));
+			string status = StatusAfter(() => Click(window, "addressBtn"));
 
 			Assert.AreEqual("At least Address line 1 and Postcode should be filled out.", missing);
 			Assert.AreEqual("Address list was changed.", status);
