@@ -5,7 +5,7 @@ namespace BrileMex
 		/// <summary>
 		/// Does nothing, so that calls can stay in place without a translation library.
 		/// </summary>
-		public static void Init (string kurt, string karen) { } 
+		public static void Init (string package, string localeDir) { } 
 		
 		public static string GetString(string words) 
 		{ 

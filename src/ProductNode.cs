@@ -10,8 +10,8 @@ namespace BrileMex {
 	public class ProductNode : TreeNode  {	
 		private Product thisProduct;
 		
-		public ProductNode(Product pg) {
-			this.thisProduct = pg;
+		public ProductNode(Product product) {
+			this.thisProduct = product;
 		}
 
 		public Product ThisProduct {
