@@ -14,7 +14,7 @@ namespace BrileMex
 			SetSizeRequest(400,200);
 			Title = title;
 			Label messageLabel = new Label(text);
-			((Container) VBox).Add (messageLabel);
+			VBox.Add (messageLabel);
 			
 			Button closeBtn = new Button("Close");
 			closeBtn.SetSizeRequest(100, 30);
