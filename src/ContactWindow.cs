@@ -2,7 +2,6 @@ using System;
 using Gtk;
 using Object = System.Object;
 using BusinessObjects;
-using BrileMex;
 
 namespace BrileMex {
 
@@ -430,10 +429,10 @@ namespace BrileMex {
 		private bool validate ()
 		{
 			if (firstnameEntry.Text.Equals ("") && lastnameEntry.Text.Equals ("")) {
-				MessageDialog confirmDialog = new MessageDialog (this, DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close, Catalog.GetString (
+				MessageDialog errorDialog = new MessageDialog (this, DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close, Catalog.GetString (
 					"Either First name or Last name should be filled out:"));
-				confirmDialog.Run ();
-				confirmDialog.Destroy ();
+				errorDialog.Run ();
+				errorDialog.Destroy ();
 				return false;
 			}
 						
@@ -441,10 +440,10 @@ namespace BrileMex {
 				try {
 					lastContactDate = DateTime.Parse  (lastContactEntry.Text);
 				} catch (Exception) {
-					MessageDialog confirmDialog = new MessageDialog (this, DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close,
+					MessageDialog errorDialog = new MessageDialog (this, DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close,
 							Catalog.GetString ("Enter dates in the format MM-DD-YYYY."));
-					confirmDialog.Run ();
-					confirmDialog.Destroy ();
+					errorDialog.Run ();
+					errorDialog.Destroy ();
 					return false;
 				}
 			}
@@ -452,10 +451,10 @@ namespace BrileMex {
 				try {
 					nextContactDate = DateTime.Parse  (nextContactEntry.Text);
 				} catch (Exception) {
-					MessageDialog confirmDialog = new MessageDialog (this, DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close,
+					MessageDialog errorDialog = new MessageDialog (this, DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close,
 							Catalog.GetString ("Enter dates in the format MM-DD-YYYY."));
-					confirmDialog.Run ();
-					confirmDialog.Destroy ();
+					errorDialog.Run ();
+					errorDialog.Destroy ();
 					return false;
 				}
 			}
